@@ -1,48 +1,88 @@
 using System.ComponentModel;
+using System.Diagnostics;
 using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
 using AssetRipper.Export.UnityProjects.Project;
 using AssetRipper.GUI.Localizations;
+using AssetRipper.Import.Logging;
 using Avalonia.Input;
+using Avalonia.Platform.Storage;
 
 namespace AssetRipper.GUI;
 
 /// <summary>
-/// The state the main window binds to. The export options read and write the engine stand-in's settings.
+/// The state the main window binds to. The export options are its own settings, which the engine stand-in reads.
 /// </summary>
-public class MainWindowViewModel : INotifyPropertyChanged
+public class MainWindowViewModel : ExportSettings, INotifyPropertyChanged
 {
-	private readonly ProjectExporter exporter = new();
+	private readonly ProjectExporter exporter;
 	private bool hasFile, hasLoaded, isExporting;
+	private string? loadingText, unityVersionText;
+	private List<NewUiFileListItem>? assetFiles;
+	private SelectedAsset? selectedAsset;
 
 	public event PropertyChangedEventHandler? PropertyChanged;
+
+	public MainWindowViewModel() => exporter = new(this);
 
 	public LocalizationManager LocalizationManager => MainWindow.Instance!.LocalizationManager;
 
 	public bool HasFile { get => hasFile; set => Set(ref hasFile, value); }
 	public bool HasLoaded { get => hasLoaded; set => Set(ref hasLoaded, value); }
 	public bool IsExporting { get => isExporting; set => Set(ref isExporting, value); }
-
-	#region Export options
-	private ExportSettings Settings => exporter.Settings;
-	public bool IgnoreStreamingAssets { get => Settings.IgnoreStreamingAssets; set => Settings.IgnoreStreamingAssets = value; }
-	public bool EnablePrefabOutlining { get => Settings.EnablePrefabOutlining; set => Settings.EnablePrefabOutlining = value; }
-	public bool EnableStaticMeshSeparation { get => Settings.EnableStaticMeshSeparation; set => Settings.EnableStaticMeshSeparation = value; }
-	public MeshExportFormat MeshExportFormat { get => Settings.MeshExportFormat; set => Settings.MeshExportFormat = value; }
-	public AudioExportFormat AudioExportFormat { get => Settings.AudioExportFormat; set => Settings.AudioExportFormat = value; }
-	public ShaderExportMode ShaderExportMode { get => Settings.ShaderExportMode; set => Settings.ShaderExportMode = value; }
-	public ImageExportFormat ImageExportFormat { get => Settings.ImageExportFormat; set => Settings.ImageExportFormat = value; }
-	public SpriteExportMode SpriteExportMode { get => Settings.SpriteExportMode; set => Settings.SpriteExportMode = value; }
-	public BundledAssetsExportMode BundledAssetsExportMode { get => Settings.BundledAssetsExportMode; set => Settings.BundledAssetsExportMode = value; }
-	public TerrainExportMode TerrainExportMode { get => Settings.TerrainExportMode; set => Settings.TerrainExportMode = value; }
-	public TextExportMode TextExportMode { get => Settings.TextExportMode; set => Settings.TextExportMode = value; }
-	public ScriptExportMode ScriptExportMode { get => Settings.ScriptExportMode; set => Settings.ScriptExportMode = value; }
-	public ScriptContentLevel ScriptContentLevel { get => Settings.ScriptContentLevel; set => Settings.ScriptContentLevel = value; }
-	public ScriptLanguageVersion ScriptLanguageVersion { get => Settings.ScriptLanguageVersion; set => Settings.ScriptLanguageVersion = value; }
-	#endregion
+	public string? LoadingText { get => loadingText; set => Set(ref loadingText, value); }
+	public string? UnityVersionText { get => unityVersionText; set => Set(ref unityVersionText, value); }
+	public List<NewUiFileListItem>? AssetFiles { get => assetFiles; set => Set(ref assetFiles, value); }
+	public SelectedAsset? SelectedAsset { get => selectedAsset; set => Set(ref selectedAsset, value); }
 
 	#region Loading, selection and export
-	public void OnFileDropped(DragEventArgs e) { }
-	public void OnAssetSelected(NewUiFileListItem item, object asset) { }
+	public async Task ShowOpenFileDialog() => Load(await MainWindow.Instance!.StorageProvider.OpenFilePickerAsync(new() { AllowMultiple = true }));
+	public async Task ShowOpenFolderDialog() => Load(await MainWindow.Instance!.StorageProvider.OpenFolderPickerAsync(new()));
+	public void OnFileDropped(DragEventArgs e) => Load(e.Data.GetFiles() ?? []);
+
+	private async void Load(IEnumerable<IStorageItem> items)
+	{
+		string[] paths = items.Select(item => item.TryGetLocalPath()).OfType<string>().ToArray();
+		if (paths.Length == 0)
+			return;
+		Reset();
+		HasFile = true;
+		LoadingText = string.Format(LocalizationManager["loading_game_content_from"], string.Join(", ", paths));
+		try
+		{
+			await Task.Run(() => exporter.Load(paths));
+			AssetFiles = exporter.Assets.GroupBy(asset => asset.Collection).Select(group => new NewUiFileListItem
+			{
+				DisplayAs = group.Key,
+				SubItems = group.Select(asset => new NewUiFileListItem { DisplayAs = $"{asset.Name} ({asset.ClassName})", AsObjectAsset = asset }).ToList(),
+			}).ToList();
+			UnityVersionText = exporter.Version == null ? null : $"Unity {exporter.Version}";
+			HasLoaded = true;
+		}
+		catch (Exception ex)
+		{
+			Logger.Error(LogCategory.Import, $"Failed to load: {ex.Message}");
+			HasFile = false;
+		}
+	}
+
+	public void OpenUnityDownloadPage() => Process.Start(new ProcessStartInfo($"https://unity.com/releases/editor/whats-new/{Regex.Match(exporter.Version!, @"^[\d.]+").Value}") { UseShellExecute = true });
+
+	public void Reset()
+	{
+		SelectedAsset?.Stop();
+		SelectedAsset = null;
+		AssetFiles = null;
+		UnityVersionText = null;
+		HasLoaded = HasFile = false;
+	}
+
+	public void OnAssetSelected(NewUiFileListItem item, Asset asset)
+	{
+		SelectedAsset?.Stop();
+		SelectedAsset = new SelectedAsset(asset);
+	}
+
 	public void ExportAll() { }
 	public void ExportSelectedAssetToProject() { }
 	public void ExportSelectedAssetTypeToProject() { }

@@ -1,9 +1,13 @@
+using AssetRipper.Export.UnityProjects.Project;
+
 namespace AssetRipper.GUI;
 
 /// <summary>
-/// A node of the asset tree.
+/// A node of the asset tree: a collection holding its assets, or one asset.
 /// </summary>
 public class NewUiFileListItem
 {
-	public object? AsObjectAsset { get; init; }
+	public string DisplayAs { get; init; } = "";
+	public List<NewUiFileListItem>? SubItems { get; init; }
+	public Asset? AsObjectAsset { get; init; }
 }

@@ -1,4 +1,7 @@
 // Stand-in for the game engine's asset reader and project exporter, which no served package provides.
+using System.Buffers.Binary;
+using System.Text;
+using System.Text.RegularExpressions;
 using AssetRipper.Import.Logging;
 
 namespace AssetRipper.Export.UnityProjects.Project;
@@ -17,29 +20,78 @@ public enum ScriptLanguageVersion { CSharp7, CSharp9, Latest }
 
 public class ExportSettings
 {
-	public bool IgnoreStreamingAssets;
-	public bool EnablePrefabOutlining;
-	public bool EnableStaticMeshSeparation;
-	public MeshExportFormat MeshExportFormat;
-	public AudioExportFormat AudioExportFormat;
-	public ShaderExportMode ShaderExportMode;
-	public ImageExportFormat ImageExportFormat;
-	public SpriteExportMode SpriteExportMode;
-	public BundledAssetsExportMode BundledAssetsExportMode;
-	public TerrainExportMode TerrainExportMode;
-	public TextExportMode TextExportMode;
-	public ScriptExportMode ScriptExportMode;
-	public ScriptContentLevel ScriptContentLevel;
-	public ScriptLanguageVersion ScriptLanguageVersion;
+	public bool IgnoreStreamingAssets { get; set; }
+	public bool EnablePrefabOutlining { get; set; }
+	public bool EnableStaticMeshSeparation { get; set; }
+	public MeshExportFormat MeshExportFormat { get; set; }
+	public AudioExportFormat AudioExportFormat { get; set; }
+	public ShaderExportMode ShaderExportMode { get; set; }
+	public ImageExportFormat ImageExportFormat { get; set; }
+	public SpriteExportMode SpriteExportMode { get; set; }
+	public BundledAssetsExportMode BundledAssetsExportMode { get; set; }
+	public TerrainExportMode TerrainExportMode { get; set; }
+	public TextExportMode TextExportMode { get; set; }
+	public ScriptExportMode ScriptExportMode { get; set; }
+	public ScriptContentLevel ScriptContentLevel { get; set; }
+	public ScriptLanguageVersion ScriptLanguageVersion { get; set; }
 
 	public void Log()
 	{
-		foreach (var field in GetType().GetFields())
-			Logger.Info(LogCategory.Export, $"{field.Name}: {field.GetValue(this)}");
+		foreach (var property in typeof(ExportSettings).GetProperties())
+			Logger.Info(LogCategory.Export, $"{property.Name}: {property.GetValue(this)}");
 	}
 }
 
-public class ProjectExporter
+public record Asset(string Collection, string ClassName, string Name, long PathID, string OriginalPath, byte[] Data)
 {
-	public ExportSettings Settings { get; } = new();
+	public Dictionary<string, object> Fields { get; } = new();
+}
+
+public class ProjectExporter(ExportSettings settings)
+{
+	public List<Asset> Assets { get; } = new();
+	public string? Version { get; private set; }
+
+	public void Load(IEnumerable<string> paths)
+	{
+		settings.Log();
+		Assets.Clear();
+		Version = null;
+		foreach (string path in paths.Select(Path.TrimEndingDirectorySeparator))
+			foreach (string file in Directory.Exists(path) ? Directory.GetFiles(path, "*", SearchOption.AllDirectories).Order().ToArray() : [path])
+				if (!(settings.IgnoreStreamingAssets && Path.GetDirectoryName(file)!.Split(Path.DirectorySeparatorChar).Contains("StreamingAssets")))
+					Assets.Add(Read(Path.GetRelativePath(Path.GetDirectoryName(path)!, file == path ? file : Path.GetDirectoryName(file)!), file));
+		if (Assets.Count == 0)
+			throw new FileNotFoundException("No file found in " + string.Join(", ", paths));
+	}
+
+	private Asset Read(string collection, string file)
+	{
+		byte[] data = File.ReadAllBytes(file);
+		Version ??= Regex.Match(Encoding.Latin1.GetString(data, 0, Math.Min(256, data.Length)), @"\d+\.\d+\.\d+[abfpx]\d+") is { Success: true } match ? match.Value : null;
+		string className = Path.GetExtension(file).ToLowerInvariant() switch
+		{
+			".txt" or ".json" or ".xml" or ".bytes" => "TextAsset",
+			".png" => "Texture2D",
+			".wav" => "AudioClip",
+			_ => "RawData",
+		};
+		Asset asset = new(collection, className, Path.GetFileNameWithoutExtension(file), Assets.Count + 1, file, data);
+		if (className != "RawData")
+			asset.Fields["m_Name"] = asset.Name;
+		if (className == "TextAsset")
+			asset.Fields["m_Script"] = Encoding.UTF8.GetString(data);
+		if (className == "Texture2D")
+		{
+			asset.Fields["m_Width"] = BinaryPrimitives.ReadInt32BigEndian(data.AsSpan(16));
+			asset.Fields["m_Height"] = BinaryPrimitives.ReadInt32BigEndian(data.AsSpan(20));
+		}
+		if (className == "AudioClip")
+		{
+			asset.Fields["m_Frequency"] = BitConverter.ToInt32(data, 24);
+			asset.Fields["m_Channels"] = BitConverter.ToInt16(data, 22);
+			asset.Fields["m_Length"] = BitConverter.ToInt32(data, data.AsSpan().IndexOf("data"u8) + 4) / (float)BitConverter.ToInt32(data, 28);
+		}
+		return asset;
+	}
 }
