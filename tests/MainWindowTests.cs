@@ -5,8 +5,11 @@ using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Headless;
 using Avalonia.Headless.XUnit;
+using Avalonia.Input;
 using Avalonia.Interactivity;
 using Avalonia.LogicalTree;
+using Avalonia.Media.Imaging;
+using Avalonia.Platform.Storage;
 using Avalonia.Threading;
 using Avalonia.VisualTree;
 using Xunit;
@@ -30,6 +33,8 @@ public class MainWindowTests
 		return window;
 	}
 
+	private static MainWindowViewModel VM(MainWindow window) => (MainWindowViewModel)window.DataContext!;
+	private static TextBlock Options(MainWindow window) => window.GetVisualDescendants().OfType<TextBlock>().First(text => text.Text == "Options");
 	private static T Find<T>(Visual root) => root.GetVisualDescendants().OfType<T>().First();
 	private static MenuItem Menu(MainWindow window, string header) => window.GetLogicalDescendants().OfType<MenuItem>().First(item => item.Header as string == header);
 
@@ -43,7 +48,7 @@ public class MainWindowTests
 	public void StartsOnTheOptionsScreenShowingTheSettings()
 	{
 		MainWindow window = Open();
-		Assert.True(window.GetVisualDescendants().OfType<TextBlock>().First(text => text.Text == "Options").IsEffectivelyVisible);
+		Assert.True(Options(window).IsEffectivelyVisible);
 		Assert.False(Find<TreeView>(window).IsEffectivelyVisible);
 		Assert.Equal(11, window.GetVisualDescendants().OfType<ComboBox>().Count());
 		Assert.Equal(TextExportMode.Txt, Find<ComboBox>(Find<TextExportConfigDropdown>(window)).SelectedItem);
@@ -55,9 +60,8 @@ public class MainWindowTests
 		MainWindow window = Open();
 		Find<ComboBox>(Find<TextExportConfigDropdown>(window)).SelectedItem = TextExportMode.Bytes;
 		Find<CheckBox>(window).IsChecked = true;
-		MainWindowViewModel viewModel = (MainWindowViewModel)window.DataContext!;
-		Assert.Equal(TextExportMode.Bytes, viewModel.TextExportMode);
-		Assert.True(viewModel.IgnoreStreamingAssets);
+		Assert.Equal(TextExportMode.Bytes, VM(window).TextExportMode);
+		Assert.True(VM(window).IgnoreStreamingAssets);
 	}
 
 	[AvaloniaFact]
@@ -88,14 +92,88 @@ public class MainWindowTests
 		Assert.True(closed);
 	}
 
-	[AvaloniaFact]
-	public void LogsToTheConsole()
+	private static async Task<MainWindowViewModel> Drop(MainWindow window, string folder)
 	{
+		DataObject data = new();
+		data.Set(DataFormats.Files, new[] { (await window.StorageProvider.TryGetFolderFromPathAsync(folder))! });
+		window.RaiseEvent(new DragEventArgs(DragDrop.DropEvent, data, window, default, KeyModifiers.None));
+		MainWindowViewModel viewModel = VM(window);
+		Assert.StartsWith("Loading game content from", viewModel.LoadingText);
+		while (viewModel.HasFile && !viewModel.HasLoaded)
+			await Task.Delay(10);
+		return viewModel;
+	}
+
+	private static string Game()
+	{
+		string data = Directory.CreateTempSubdirectory().FullName + "/Data";
+		Directory.CreateDirectory(data + "/StreamingAssets");
+		File.WriteAllText(data + "/notes.txt", "2021.3.5f1 hello");
+		File.WriteAllText(data + "/StreamingAssets/extra.bin", "");
+		File.WriteAllBytes(data + "/beep.wav", [.. "RIFF\0\0\0\0WAVEfmt \x10\0\0\0\x01\0\x01\0@\x1f\0\0@\x1f\0\0\x01\0\x08\0data\0\x3f\0\0"u8, .. new byte[16128]]);
+		new WriteableBitmap(new PixelSize(4, 3), new Vector(96, 96)).Save(data + "/pic.png");
+		return data;
+	}
+
+	[AvaloniaFact]
+	public async Task DropLoadsTheTreeAndTheVersionAndResetClearsThem()
+	{
+		MainWindow window = Open();
+		MainWindowViewModel viewModel = await Drop(window, Game());
+		Assert.Equal(["Data", "Data/StreamingAssets"], viewModel.AssetFiles!.Select(group => group.DisplayAs));
+		Assert.Equal(["beep (AudioClip)", "notes (TextAsset)", "pic (Texture2D)"], viewModel.AssetFiles[0].SubItems!.Select(item => item.DisplayAs));
+		Assert.Equal("Unity 2021.3.5f1", viewModel.UnityVersionText);
+
+		Click(Menu(window, "Reset"));
+		Assert.Null(viewModel.AssetFiles);
+		Assert.True(Options(window).IsEffectivelyVisible);
+	}
+
+	[AvaloniaFact]
+	public async Task SkippedStreamingAssetsLeaveNothingToLoadAndTheErrorIsLogged()
+	{
+		MainWindow window = Open();
+		Find<CheckBox>(window).IsChecked = true;
+		string game = Game();
+		File.Delete(game + "/notes.txt");
+		File.Delete(game + "/pic.png");
+		File.Delete(game + "/beep.wav");
 		StringWriter output = new();
 		TextWriter console = Console.Out;
 		Console.SetOut(output);
-		Open();
+		Assert.False((await Drop(window, game)).HasFile);
 		Console.SetOut(console);
-		Assert.Contains("Export : Verbose : Available languages: de, en", output.ToString());
+		Assert.Contains("Import : Error : Failed to load: No file found", output.ToString());
+	}
+
+	[AvaloniaFact]
+	public void CancelledPickersChangeNothing()
+	{
+		MainWindow window = Open();
+		Click(Menu(window, "Open File"));
+		Click(Menu(window, "Open Folder"));
+		Assert.False(VM(window).HasFile);
+	}
+
+	[AvaloniaFact]
+	public async Task SelectingAnAssetInTheTreeShowsItsTabs()
+	{
+		MainWindow window = Open();
+		MainWindowViewModel viewModel = await Drop(window, Game());
+		TreeView tree = Find<TreeView>(window);
+		tree.SelectedItem = viewModel.AssetFiles![0].SubItems![2];
+		Find<TabControl>(window).SelectedIndex = 2;
+		Dispatcher.UIThread.RunJobs();
+		Assert.Equal(new Size(4, 3), Find<Image>(window).Source!.Size);
+		Assert.Equal(["m_Name: pic", "m_Width: 4", "m_Height: 3"], viewModel.SelectedAsset!.YamlTree[0].Children.Select(node => node.DisplayName));
+		tree.SelectedItem = viewModel.AssetFiles[0].SubItems![1];
+		Assert.Equal("2021.3.5f1 hello", viewModel.SelectedAsset!.TextAssetData);
+
+		tree.SelectedItem = viewModel.AssetFiles[0].SubItems![0];
+		SelectedAsset audio = viewModel.SelectedAsset!;
+		audio.TogglePause();
+		for (int i = 0; i < 300 && audio.PositionString == "0:00 / 0:02"; i++)
+			await Task.Delay(10);
+		Assert.Equal("0:01 / 0:02", audio.PositionString);
 	}
 }
