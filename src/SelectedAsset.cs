@@ -23,7 +23,7 @@ public class SelectedAsset(Asset asset) : INotifyPropertyChanged
 	public bool HasTextData => asset.ClassName == "TextAsset";
 	public string? TextAssetData => asset.Fields.GetValueOrDefault("m_Script") as string;
 
-	public bool HasImageData => asset.ClassName == "Texture2D";
+	public bool HasImageData => ImageData != null;
 	public Bitmap? ImageData { get; } = asset.ClassName == "Texture2D" ? new Bitmap(new MemoryStream(asset.Data)) : null;
 
 	public bool HasAudioData => asset.ClassName == "AudioClip";
