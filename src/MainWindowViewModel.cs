@@ -16,10 +16,6 @@ namespace AssetRipper.GUI;
 public class MainWindowViewModel : ExportSettings, INotifyPropertyChanged
 {
 	private readonly ProjectExporter exporter;
-	private bool hasFile, hasLoaded, isExporting;
-	private string? loadingText, unityVersionText;
-	private List<NewUiFileListItem>? assetFiles;
-	private SelectedAsset? selectedAsset;
 
 	public event PropertyChangedEventHandler? PropertyChanged;
 
@@ -27,13 +23,13 @@ public class MainWindowViewModel : ExportSettings, INotifyPropertyChanged
 
 	public LocalizationManager LocalizationManager => MainWindow.Instance!.LocalizationManager;
 
-	public bool HasFile { get => hasFile; set => Set(ref hasFile, value); }
-	public bool HasLoaded { get => hasLoaded; set => Set(ref hasLoaded, value); }
-	public bool IsExporting { get => isExporting; set => Set(ref isExporting, value); }
-	public string? LoadingText { get => loadingText; set => Set(ref loadingText, value); }
-	public string? UnityVersionText { get => unityVersionText; set => Set(ref unityVersionText, value); }
-	public List<NewUiFileListItem>? AssetFiles { get => assetFiles; set => Set(ref assetFiles, value); }
-	public SelectedAsset? SelectedAsset { get => selectedAsset; set => Set(ref selectedAsset, value); }
+	public bool HasFile { get; set => Set(ref field, value); }
+	public bool HasLoaded { get; set => Set(ref field, value); }
+	public bool IsExporting { get; set => Set(ref field, value); }
+	public string? LoadingText { get; set => Set(ref field, value); }
+	public string? UnityVersionText { get; set => Set(ref field, value); }
+	public List<NewUiFileListItem>? AssetFiles { get; set => Set(ref field, value); }
+	public SelectedAsset? SelectedAsset { get; set => Set(ref field, value); }
 
 	#region Loading, selection and export
 	public async Task ShowOpenFileDialog() => Load(await MainWindow.Instance!.StorageProvider.OpenFilePickerAsync(new() { AllowMultiple = true }));

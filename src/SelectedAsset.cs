@@ -61,7 +61,4 @@ public class SelectedAsset(Asset asset) : INotifyPropertyChanged
 	}
 }
 
-/// <summary>
-/// A node of the YAML tab.
-/// </summary>
 public record YamlNode(string DisplayName, YamlNode[] Children);

@@ -5,21 +5,20 @@ namespace AssetRipper.GUI.Localizations;
 
 /// <summary>
 /// Serves the active language's texts from one file of <c>key=value</c> lines per language,
-/// falling back to English and then to the key.
+/// falling back to the key.
 /// </summary>
 public class LocalizationManager : INotifyPropertyChanged
 {
-	private const string FallbackLanguage = "en";
 	private static readonly Dictionary<string, Dictionary<string, string>> Texts = typeof(LocalizationManager).Assembly
 		.GetManifestResourceNames().Where(name => name.EndsWith(".txt")).ToDictionary(name => name[..^".txt".Length], Read);
 
-	private string activeLanguage = FallbackLanguage;
+	private string activeLanguage = "en";
 
 	public event PropertyChangedEventHandler? PropertyChanged;
 
 	public IReadOnlyList<SupportedLanguage> SupportedLanguages => Texts.Keys.Order().Select(code => new SupportedLanguage(this, code)).ToList();
 
-	public string this[string key] => Texts[activeLanguage].TryGetValue(key, out string? text) || Texts[FallbackLanguage].TryGetValue(key, out text) ? text : key;
+	public string this[string key] => Texts[activeLanguage].GetValueOrDefault(key, key);
 
 	private static Dictionary<string, string> Read(string resource)
 	{

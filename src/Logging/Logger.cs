@@ -6,9 +6,6 @@ public enum LogCategory
 	Import,
 }
 
-/// <summary>
-/// Writes each message to the console with its category and level.
-/// </summary>
 public static class Logger
 {
 	public static void Verbose(LogCategory category, string message) => Log(category, nameof(Verbose), message);
