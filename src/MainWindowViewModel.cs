@@ -28,6 +28,7 @@ public class MainWindowViewModel : ExportSettings, INotifyPropertyChanged
 	public bool IsExporting { get; set => Set(ref field, value); }
 	public string? LoadingText { get; set => Set(ref field, value); }
 	public string? UnityVersionText { get; set => Set(ref field, value); }
+	public string? ExportingText { get; set => Set(ref field, value); }
 	public List<NewUiFileListItem>? AssetFiles { get; set => Set(ref field, value); }
 	public SelectedAsset? SelectedAsset { get; set => Set(ref field, value); }
 
@@ -79,9 +80,21 @@ public class MainWindowViewModel : ExportSettings, INotifyPropertyChanged
 		SelectedAsset = new SelectedAsset(asset);
 	}
 
-	public void ExportAll() { }
-	public void ExportSelectedAssetToProject() { }
-	public void ExportSelectedAssetTypeToProject() { }
+	public void ExportAll() => Export(asset => true);
+	public void ExportSelectedAssetToProject() => Export(asset => asset == SelectedAsset?.Asset);
+	public void ExportSelectedAssetTypeToProject() => Export(asset => asset.ClassName == SelectedAsset?.Asset.ClassName);
+
+	private async void Export(Func<Asset, bool> filter)
+	{
+		Asset[] assets = HasLoaded ? exporter.Assets.Where(filter).ToArray() : [];
+		if (assets.Length == 0 || (await MainWindow.Instance!.StorageProvider.OpenFolderPickerAsync(new())).FirstOrDefault()?.TryGetLocalPath() is not string folder)
+			return;
+		ExportingText = string.Format(LocalizationManager["export_in_progress"], folder);
+		IsExporting = true;
+		await Task.Run(() => exporter.Export(folder, assets));
+		IsExporting = false;
+		Logger.Info(LogCategory.Export, $"Exported {assets.Length} assets to {folder}");
+	}
 	#endregion
 
 	private void Set<T>(ref T field, T value, [CallerMemberName] string propertyName = "")

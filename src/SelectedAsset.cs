@@ -18,6 +18,8 @@ public class SelectedAsset(Asset asset) : INotifyPropertyChanged
 
 	public event PropertyChangedEventHandler? PropertyChanged;
 
+	public Asset Asset => asset;
+
 	public string BasicInformation => $"Name: {asset.Name}\nClass: {asset.ClassName}\nPath ID: {asset.PathID}\nCollection: {asset.Collection}\nOriginal path: {asset.OriginalPath}\nSize: {asset.Data.Length} bytes";
 
 	public bool HasTextData => asset.ClassName == "TextAsset";

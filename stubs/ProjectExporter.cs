@@ -94,4 +94,14 @@ public class ProjectExporter(ExportSettings settings)
 		}
 		return asset;
 	}
+
+	public void Export(string folder, IEnumerable<Asset> assets)
+	{
+		foreach (Asset asset in assets)
+		{
+			string file = Path.Join(folder, "Assets", asset.ClassName, asset.Name + (asset.ClassName == "TextAsset" ? "." + settings.TextExportMode.ToString().ToLowerInvariant() : Path.GetExtension(asset.OriginalPath)));
+			Directory.CreateDirectory(Path.GetDirectoryName(file)!);
+			File.WriteAllBytes(file, asset.Data);
+		}
+	}
 }

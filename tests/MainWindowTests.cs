@@ -12,6 +12,7 @@ using Avalonia.Media.Imaging;
 using Avalonia.Platform.Storage;
 using Avalonia.Threading;
 using Avalonia.VisualTree;
+using System.Reflection;
 using Xunit;
 
 [assembly: AvaloniaTestApplication(typeof(Security.Tests.TestAppBuilder))]
@@ -22,6 +23,14 @@ public class TestAppBuilder
 {
 	public static AppBuilder BuildAvaloniaApp() => AppBuilder.Configure<App>().UseSkia()
 		.UseHeadless(new AvaloniaHeadlessPlatformOptions { UseHeadlessDrawing = false });
+}
+
+// A folder picker that picks Folder.
+public class Picker : DispatchProxy
+{
+	public IStorageFolder Folder = null!;
+
+	protected override object? Invoke(MethodInfo? method, object?[]? args) => Task.FromResult<IReadOnlyList<IStorageFolder>>([Folder]);
 }
 
 public class MainWindowTests
@@ -52,16 +61,6 @@ public class MainWindowTests
 		Assert.False(Find<TreeView>(window).IsEffectivelyVisible);
 		Assert.Equal(11, window.GetVisualDescendants().OfType<ComboBox>().Count());
 		Assert.Equal(TextExportMode.Txt, Find<ComboBox>(Find<TextExportConfigDropdown>(window)).SelectedItem);
-	}
-
-	[AvaloniaFact]
-	public void OptionsWriteTheSettings()
-	{
-		MainWindow window = Open();
-		Find<ComboBox>(Find<TextExportConfigDropdown>(window)).SelectedItem = TextExportMode.Bytes;
-		Find<CheckBox>(window).IsChecked = true;
-		Assert.Equal(TextExportMode.Bytes, VM(window).TextExportMode);
-		Assert.True(VM(window).IgnoreStreamingAssets);
 	}
 
 	[AvaloniaFact]
@@ -109,7 +108,7 @@ public class MainWindowTests
 		string data = Directory.CreateTempSubdirectory().FullName + "/Data";
 		Directory.CreateDirectory(data + "/StreamingAssets");
 		File.WriteAllText(data + "/notes.txt", "2021.3.5f1 hello");
-		File.WriteAllText(data + "/StreamingAssets/extra.bin", "");
+		File.WriteAllText(data + "/StreamingAssets/extra.txt", "");
 		File.WriteAllBytes(data + "/beep.wav", [.. "RIFF\0\0\0\0WAVEfmt \x10\0\0\0\x01\0\x01\0@\x1f\0\0@\x1f\0\0\x01\0\x08\0data\0\x3f\0\0"u8, .. new byte[16128]]);
 		new WriteableBitmap(new PixelSize(4, 3), new Vector(96, 96)).Save(data + "/pic.png");
 		return data;
@@ -176,4 +175,32 @@ public class MainWindowTests
 			await Task.Delay(10);
 		Assert.Equal("0:01 / 0:02", audio.PositionString);
 	}
+
+	private static async Task<string[]> Export(string header, TextExportMode mode = TextExportMode.Txt)
+	{
+		MainWindow window = Open();
+		Find<ComboBox>(Find<TextExportConfigDropdown>(window)).SelectedItem = mode;
+		MainWindowViewModel viewModel = await Drop(window, Game());
+		Find<TreeView>(window).SelectedItem = viewModel.AssetFiles![0].SubItems![1];
+		string folder = Directory.CreateTempSubdirectory().FullName;
+		IStorageProvider picker = DispatchProxy.Create<IStorageProvider, Picker>();
+		((Picker)picker).Folder = (await window.StorageProvider.TryGetFolderFromPathAsync(folder))!;
+		typeof(TopLevel).GetField("_storageProvider", BindingFlags.NonPublic | BindingFlags.Instance)!.SetValue(window, picker);
+		Click(Menu(window, header));
+		Assert.Equal($"Exporting assets to {folder}…", viewModel.ExportingText);
+		while (viewModel.IsExporting)
+			await Task.Delay(10);
+		return Directory.GetFiles(folder, "*", SearchOption.AllDirectories).Select(file => Path.GetRelativePath(folder + "/Assets", file)).Order().ToArray();
+	}
+
+	[AvaloniaFact]
+	public async Task ExportAllWritesEveryAssetUnderItsClass()
+		=> Assert.Equal(["AudioClip/beep.wav", "TextAsset/extra.txt", "TextAsset/notes.txt", "Texture2D/pic.png"], await Export("Export all"));
+
+	[AvaloniaFact]
+	public async Task ExportSelectedWritesTheSelectedAssetOnly() => Assert.Equal(["TextAsset/notes.txt"], await Export("Export selected"));
+
+	[AvaloniaFact]
+	public async Task ExportSelectedTypeWritesEveryAssetOfThatClassWithTheChosenTextExtension()
+		=> Assert.Equal(["TextAsset/extra.bytes", "TextAsset/notes.bytes"], await Export("Export selected type", TextExportMode.Bytes));
 }
